@@ -35,21 +35,19 @@ namespace SoftAVRLoader
         private void ConnectBTN_Click(object sender, EventArgs e)
         {
             string portName = PortCB.Text;
-            // This runs before the try block, so a baud text that is not a number throws here
-            // rather than reaching the catch below.
-            int speed = Convert.ToInt32(BaudCB.Text);
 
             if (!isOpen)
             {
                 try
                 {
-                    if (PortCB.Text == null)
+                    if (string.IsNullOrEmpty(PortCB.Text))
                         MessageBox.Show("Не выбран номер COM порта");
 
                     else
                     {
                         // The frame is 8 data bits, no parity and one stop bit, at the baud rate
                         // chosen in BaudCB.
+                        int speed = Convert.ToInt32(BaudCB.Text);
                         port.PortName = portName; // Имя порта
                         port.BaudRate = speed;    // Скорость обмена
                         port.DataBits = 8;        // 8 бит
@@ -146,10 +144,7 @@ namespace SoftAVRLoader
             if (isOpen && DataBuf != null)
             {
                 ConsoleLB.Text = "Загрузка...";
-                // The length is read again from FsizeCB, so it must still match DataBuf.Length
-                // from the last open.
-                int fsize = Convert.ToInt32(FsizeCB.Text);
-                for (int i = 0; i<fsize; i++)
+                for (int i = 0; i<DataBuf.Length; i++)
                 {
                     // The image goes out one byte per Write call, in address order from 0,
                     // including the 0xFF filler.
