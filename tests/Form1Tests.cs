@@ -79,9 +79,9 @@ namespace SoftAVRLoader.Tests
             ((Button)dialog.AcceptButton).PerformClick();
         });
 
-        static byte[] Image(int size = 8192)
+        static byte[] Image()
         {
-            var image = Enumerable.Repeat((byte)0xFF, size).ToArray();
+            var image = Enumerable.Repeat((byte)0xFF, 8192).ToArray();
             new byte[] { 0x0C, 0x94, 0x34 }.CopyTo(image, 0);
             new byte[] { 0xDE, 0xAD, 0xBE, 0xEF }.CopyTo(image, 0x123);
             new byte[] { 0xA5, 0x5A }.CopyTo(image, 0x1FFE);
