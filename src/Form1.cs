@@ -114,27 +114,44 @@ namespace SoftAVRLoader
                 DataBuf[i] = 0xFF;
             }
             string line;
+            int baseAddr = 0;
             StreamReader file = new StreamReader(filePath);
-            while ((line = file.ReadLine()) != null)
+            try
             {
-                // Only data records (type 00) are used, so each address is the 16-bit offset from
-                // the record alone; every line must be at least 9 characters long.
-                if (line.Substring(7, 2) == "00")
+                while ((line = file.ReadLine()) != null)
                 {
-                    // The record count is at characters 1-2, the address high byte at 3-4 and the
-                    // low byte at 5-6; ":10012300..." gives 16 bytes at 0x0123.
-                    byte numb = strToByte(line.Substring(1, 2));
-                    int addr = strToByte(line.Substring(5, 2));
-                    addr |= strToByte(line.Substring(3, 2)) << 8;
-                    line = line.Substring(9, numb * 2);
-                    for (int i = 0; i < numb; i++)
+                    // Data records (type 00) are placed at their 16-bit offset plus the base from the
+                    // last extended segment (02) or linear (04) address record; others are skipped.
+                    if (line.Substring(7, 2) == "02")
+                        baseAddr = (strToByte(line.Substring(9, 2)) << 8 | strToByte(line.Substring(11, 2))) << 4;
+                    if (line.Substring(7, 2) == "04")
+                        baseAddr = (strToByte(line.Substring(9, 2)) << 8 | strToByte(line.Substring(11, 2))) << 16;
+                    if (line.Substring(7, 2) == "00")
                     {
-                        // The address plus the count must fit inside DataBuf, or the index throws.
-                        DataBuf[addr + i] = strToByte(line.Substring(i * 2, 2));
+                        // The record count is at characters 1-2, the address high byte at 3-4 and the
+                        // low byte at 5-6; ":10012300..." gives 16 bytes at 0x0123.
+                        byte numb = strToByte(line.Substring(1, 2));
+                        int addr = strToByte(line.Substring(5, 2));
+                        addr |= strToByte(line.Substring(3, 2)) << 8;
+                        line = line.Substring(9, numb * 2);
+                        for (int i = 0; i < numb; i++)
+                        {
+                            DataBuf[baseAddr + addr + i] = strToByte(line.Substring(i * 2, 2));
+                        }
                     }
                 }
             }
-            file.Close();
+            catch (Exception)
+            {
+                // A short line or a record past Flash Size leaves no image to write.
+                DataBuf = null;
+                ConsoleLB.Text = "Ошибка открытия HEX файла";
+                return;
+            }
+            finally
+            {
+                file.Close();
+            }
             ConsoleLB.Text = "Файл открыт успешно";
             print_array(DataBuf);
         }
@@ -423,12 +440,13 @@ namespace SoftAVRLoader
             return str;
         }
         /// <summary>
-        /// Writes a 16-bytes-per-row dump into temp.txt in the working directory, shows it in
-        /// HexTB, then deletes the file.
+        /// Writes a 16-bytes-per-row dump into a new temporary file, shows it in HexTB, then
+        /// deletes the file.
         /// </summary>
         private void print_array(byte[] arr)
         {
-            StreamWriter Temp = new StreamWriter("temp.txt");
+            string tempPath = Path.GetTempFileName();
+            StreamWriter Temp = new StreamWriter(tempPath);
             string line = "OFFSET   00 01 02 03 04 05 06 07 08 09 0A 0B 0C 0D 0E 0F\r\n";
             Temp.WriteLine(line);
             for (int i = 0; i<arr.Length; i+=16)
@@ -450,13 +468,13 @@ namespace SoftAVRLoader
                 Temp.WriteLine(line);
             }
             Temp.Close();
-            string val = System.IO.File.ReadAllText("temp.txt");
+            string val = System.IO.File.ReadAllText(tempPath);
             // The control is updated through Invoke when called off the UI thread.
             if (HexTB.InvokeRequired)
                 HexTB.Invoke(new MethodInvoker(delegate { HexTB.Text = val; }));
             else
                 HexTB.Text = val;
-            System.IO.File.Delete("temp.txt");
+            System.IO.File.Delete(tempPath);
         }
 
         

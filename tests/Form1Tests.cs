@@ -134,6 +134,30 @@ namespace SoftAVRLoader.Tests
             OpenHex(hexFile);
             Assert.Equal("Файл открыт успешно", Text("ConsoleLB"));
             AssertDump(Image());
+
+            // An extended segment (02) or linear (04) address record moves the data records after it.
+            File.WriteAllLines(hexFile, new[] { ":020000020100FB", ":020000001122CB", ":020000040001F9", ":02001000334477", ":00000001FF" });
+            Set("FsizeCB", "131072");
+            OpenHex(hexFile);
+            var image = Enumerable.Repeat((byte)0xFF, 131072).ToArray();
+            new byte[] { 0x11, 0x22 }.CopyTo(image, 0x1000);
+            new byte[] { 0x33, 0x44 }.CopyTo(image, 0x10010);
+            AssertDump(image);
+        }
+
+        [Fact]
+        public void OpenHexWithAShortLineOrARecordPastFlashSizeLeavesNoImage()
+        {
+            Set("PortCB", BoardPort);
+            Click("ConnectBTN");
+            foreach (var bad in new[] { ":030000000C943429\n\n:00000001FF", ":022000000C943E\n:00000001FF" })
+            {
+                File.WriteAllText(hexFile, bad);
+                OpenHex(hexFile);
+                Assert.Equal("Ошибка открытия HEX файла", Text("ConsoleLB"));
+                Click("WriteBTN");
+                Assert.Equal("Порт закрыт или не выбран HEX", Text("ConsoleLB"));
+            }
         }
 
         [Fact]
