@@ -26,8 +26,8 @@ namespace SoftAVRLoader
         {
             InitializeComponent();
             ports = SerialPort.GetPortNames();
-            foreach (string port in ports)
-                PortCB.Items.Add(port);
+            foreach (string portName in ports)
+                PortCB.Items.Add(portName);
             openFile.Filter = "IntelHEX Files(*.hex)|*.hex";
 
         }
@@ -88,8 +88,8 @@ namespace SoftAVRLoader
         {
             PortCB.Items.Clear();
             ports = SerialPort.GetPortNames();
-            foreach (string port in ports)
-                PortCB.Items.Add(port);
+            foreach (string portName in ports)
+                PortCB.Items.Add(portName);
         }
 
         private void OpenBTN_Click(object sender, EventArgs e)
