@@ -104,8 +104,7 @@ namespace SoftAVRLoader
             if (string.IsNullOrEmpty(filePath))
                 return;
 
-            int fsize = 0;
-            fsize = Convert.ToInt32(FsizeCB.Text);
+            int fsize = Convert.ToInt32(FsizeCB.Text);
             // The image is exactly the chosen flash size, and every byte not named by a record
             // stays 0xFF.
             DataBuf = new byte[fsize];
