@@ -467,13 +467,13 @@ namespace SoftAVRLoader
                 Temp.WriteLine(line);
             }
             Temp.Close();
-            string val = System.IO.File.ReadAllText(tempPath);
+            string val = File.ReadAllText(tempPath);
             // The control is updated through Invoke when called off the UI thread.
             if (HexTB.InvokeRequired)
                 HexTB.Invoke(new MethodInvoker(delegate { HexTB.Text = val; }));
             else
                 HexTB.Text = val;
-            System.IO.File.Delete(tempPath);
+            File.Delete(tempPath);
         }
 
         
